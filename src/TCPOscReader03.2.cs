@@ -12,7 +12,7 @@ namespace TCPOscReader03
         private System.Windows.Forms.Label IPAddress;
         private System.Windows.Forms.Label TCPAddress;
         private System.Windows.Forms.Label local;
-        private System.Windows.Forms.TextBox IPAddressRemote;
+        internal System.Windows.Forms.TextBox IPAddressRemote;
         private System.Windows.Forms.Label remote;
         private System.Windows.Forms.Button ReadAllOscil;
         private System.Windows.Forms.ListBox Oscils;

@@ -27,7 +27,7 @@ namespace TCPOscReader03
         int ReadLastOscil_s;
         int DelOscil;
         bool connectionOpen;
-        int ethTimeout;
+        int ethTimeout = -1;
 
         byte[] data;
         byte[] data_in;
