@@ -120,8 +120,8 @@ namespace TCPOscReader03
                         connectionOpen = false;
 
                         thrd = new Thread(Reconnect);
-                        thrd.Start();
                         f_Reconnect = true;
+                        thrd.Start();
                     }
                 }
             }
@@ -217,8 +217,14 @@ namespace TCPOscReader03
                                 data[5] = Convert.ToByte(fileIndex / 100);
                                 data[6] = Convert.ToByte(fileIndex / 10 - data[5] * 10);
                                 data[7] = Convert.ToByte(fileIndex - data[5] * 100 - data[6] * 10);
-                                stream.Write(data, 0, data.Length);
-                                ReadOscil = 2;
+                                try
+                                {
+                                    stream.Write(data, 0, data.Length);
+                                    ReadOscil = 2;
+                                }
+                                catch (System.IO.IOException)
+                                {
+                                }
                             }
                             else
                             {
@@ -230,9 +236,17 @@ namespace TCPOscReader03
                         case 2:
                             if (ethTimeout <= 0)
                             {
-                                client = new TcpClient(IPAddressRemote.Text, TCP_port);
-                                stream = client.GetStream();
+                                client.Close();
                                 ReadOscil = 1;
+                                try
+                                {
+                                    client = new TcpClient(IPAddressRemote.Text, TCP_port);
+                                    stream = client.GetStream();
+                                }
+                                catch (SocketException)
+                                {
+                                    break;
+                                }
                             }
 
                             if (stream.DataAvailable)
@@ -385,7 +399,9 @@ namespace TCPOscReader03
                                             }
                                             catch (Exception)
                                             {
+                                                sr.Close();
                                                 File.Delete(name);
+                                                log.Items.Add("Ошибка преобразования осциллограммы №" + Convert.ToString(fileIndex));
                                             }
                                         }
                                     }
@@ -448,8 +464,15 @@ namespace TCPOscReader03
                             data[5] = Convert.ToByte('N');
                             data[6] = Convert.ToByte('X');
                             data[7] = Convert.ToByte('T');
-                            stream.Write(data, 0, data.Length);
-                            ReadOscil = 3;
+                            try
+                            {
+                                stream.Write(data, 0, data.Length);
+                                ReadOscil = 3;
+                            }
+                            catch (System.IO.IOException)
+                            {
+                                ReadOscil = 1;
+                            }
                             break;
                     }
                 }
@@ -480,8 +503,14 @@ namespace TCPOscReader03
                                 data[5] = Convert.ToByte(fileIndex / 100);
                                 data[6] = Convert.ToByte(fileIndex / 10 - data[5] * 10);
                                 data[7] = Convert.ToByte(fileIndex - data[5] * 100 - data[6] * 10);
-                                stream.Write(data, 0, data.Length);
-                                ReadLastOscil_s = 2;
+                                try
+                                {
+                                    stream.Write(data, 0, data.Length);
+                                    ReadLastOscil_s = 2;
+                                }
+                                catch (System.IO.IOException)
+                                {
+                                }
                             }
                             else
                             {
@@ -493,9 +522,17 @@ namespace TCPOscReader03
                         case 2:
                             if ((fileIndex < fileCounter) && (ethTimeout <= 0))
                             {
-                                client = new TcpClient(IPAddressRemote.Text, TCP_port);
-                                stream = client.GetStream();
+                                client.Close();
                                 ReadLastOscil_s = 1;
+                                try
+                                {
+                                    client = new TcpClient(IPAddressRemote.Text, TCP_port);
+                                    stream = client.GetStream();
+                                }
+                                catch (SocketException)
+                                {
+                                    break;
+                                }
                             }
 
                             if (stream.DataAvailable)
@@ -590,8 +627,15 @@ namespace TCPOscReader03
                             data[5] = Convert.ToByte('N');
                             data[6] = Convert.ToByte('X');
                             data[7] = Convert.ToByte('T');
-                            stream.Write(data, 0, data.Length);
-                            ReadLastOscil_s = 3;
+                            try
+                            {
+                                stream.Write(data, 0, data.Length);
+                                ReadLastOscil_s = 3;
+                            }
+                            catch (System.IO.IOException)
+                            {
+                                ReadLastOscil_s = 1;
+                            }
                             break;
                     }
                 }
@@ -660,6 +704,10 @@ namespace TCPOscReader03
 
                             if (name.Contains(".gra"))
                             {
+                                if (!DateTime.TryParseExact(name, "HH_mm_ss#dd_MM_yy'.gra'", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
+                                {
+                                    continue;
+                                }
                                 int Hhh = Convert.ToInt16(name.Substring(0, 2));
                                 int mmm = Convert.ToInt16(name.Substring(3, 2));
                                 int sss = Convert.ToInt16(name.Substring(6, 2));
@@ -862,6 +910,8 @@ namespace TCPOscReader03
                                 }
                                 catch (Exception)
                                 {
+                                    sr.Close();
+                                    log.Items.Add("Ошибка чтения файла " + flashFileName);
                                 }
                             }
                         }
@@ -882,6 +932,10 @@ namespace TCPOscReader03
                         for (int i = 0; i < files.Length; i++)
                         {
                             var name = Path.GetFileName(files[i]);
+                            if (!DateTime.TryParseExact(name, "HH_mm_ss#dd_MM_yy'.gra'", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
+                            {
+                                continue;
+                            }
                                 
                             int Hhh = Convert.ToInt16(name.Substring(0, 2));
                             int mmm = Convert.ToInt16(name.Substring(3, 2));

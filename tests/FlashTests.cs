@@ -30,13 +30,14 @@ namespace TCPOscReader03Tests
         public void ReadCardConvertsRecordedSlotsAndKeepsOscillogramsOnDisk()
         {
             File.WriteAllText("osc/" + Name002, "kept");
+            File.WriteAllText("osc/001.gra", "left by a broken read");
             Form.Show();
             WaitFor(() => Items("Oscils").Length == 1);
             WhenDialogOpens(dialog => Choose(dialog, Card, "okButton"));
 
             Click("ReadAllOscillFromFlash");
 
-            Assert.Equal(new[] { Name002, Name001 }, OscFiles());
+            Assert.Equal(new[] { "001.gra", Name002, Name001 }, OscFiles());
             Assert.Equal(Oscillogram001, File.ReadAllLines("osc/" + Name001));
             Assert.Equal("kept", File.ReadAllText("osc/" + Name002));
             Assert.Equal(new[] { Name001, Name002 }, Items("Oscils"));

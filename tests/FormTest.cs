@@ -49,6 +49,12 @@ namespace TCPOscReader03Tests
             device.StandardOutput.ReadLine();
         }
 
+        protected void StopDevice()
+        {
+            device.Kill();
+            device.WaitForExit();
+        }
+
         protected string Text(string control) => Form.Controls[control].Text;
 
         protected string[] Items(string list) => ((ListBox)Form.Controls[list]).Items.Cast<string>().ToArray();
@@ -94,10 +100,9 @@ namespace TCPOscReader03Tests
         {
             Form.Close();
             Form.Dispose();
-            if (device != null)
+            if (device != null && !device.HasExited)
             {
-                device.Kill();
-                device.WaitForExit();
+                StopDevice();
             }
             Directory.Delete(Card, true);
         }

@@ -16,7 +16,7 @@ namespace TCPOscReader03Tests
 
             ((ListBox)Form.Controls["Oscils"]).SelectedIndex = 0;
 
-            WaitFor(() => File.Exists("Graph.log"));
+            WaitFor(() => File.Exists("Graph.log") && File.ReadAllText("Graph.log").EndsWith("\n"));
             Assert.StartsWith("osc/" + Name001 + ": 3 rows", File.ReadAllText("Graph.log"));
         }
     }
