@@ -723,13 +723,13 @@ namespace TCPOscReader03
                             }
                         }
 
-                        var sortObliques = sortedFiles
+                        var sortedFileNames = sortedFiles
                             .Select(f => f.Value) // проецируем на имена файлов
                             .ToArray(); // получаем массив имен файлов
 
-                        for (int i = 0; i < sortObliques.Length; i++) 
+                        for (int i = 0; i < sortedFileNames.Length; i++) 
                         {
-							Oscils.Items.Add(sortObliques[i]);
+							Oscils.Items.Add(sortedFileNames[i]);
                         }
                     }
                 }
@@ -946,13 +946,13 @@ namespace TCPOscReader03
                             DateTime date = new DateTime(YY, MM, DD, Hhh, mmm, sss);
                             sortedFiles.Add(date, name);
                         }
-                        var sortObliques = sortedFiles
+                        var sortedFileNames = sortedFiles
                             .Select(f => f.Value) // проецируем на имена файлов
                             .ToArray(); // получаем массив имен файлов
 
-                        for (int i = 0; i < sortObliques.Length; i++)
+                        for (int i = 0; i < sortedFileNames.Length; i++)
                         {
-                            Oscils.Items.Add(sortObliques[i]);
+                            Oscils.Items.Add(sortedFileNames[i]);
                         }
                     }
                 }
